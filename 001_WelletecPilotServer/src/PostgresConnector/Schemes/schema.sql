@@ -1,0 +1,5 @@
+CREATE SCHEMA IF NOT EXISTS dbp;
+
+-- main file tables
+
+-- messages file tables
