@@ -150,8 +150,8 @@ namespace Welletec.Pilot.Server.Windows
         }
 
         /// <summary>
-        /// A path that cannot be read counts as empty. With a null extension, only files with no
-        /// extension count, unlike the file listing, where null means all files.
+        /// A path that cannot be read counts as empty. With a null extension, every file counts, as
+        /// in the file listing.
         /// </summary>
         private static bool IsEmpty(string path, string fileExtension)
         {
@@ -163,9 +163,7 @@ namespace Welletec.Pilot.Server.Windows
             {
                 foreach (var file in Directory.EnumerateFiles(path))
                 {
-                    // Path.GetExtension returns "" for a file with no extension, so this never
-                    // matches a null extension.
-                    if (Path.GetExtension(file) == fileExtension)
+                    if (fileExtension == null || Path.GetExtension(file) == fileExtension)
                     {
                         return false;
                     }

@@ -39,11 +39,9 @@ namespace PostgresMigration
             }
         }
 
-        /// <summary>
-        /// Nothing is released here, so the command is not disposed together with the selector.
-        /// </summary>
         public void Dispose()
         {
+            _command.Dispose();
         }
     }
 

@@ -143,22 +143,22 @@ namespace Welletec.Pilot.ServerAdmin
                 Params = {"{database name}, [true|false]"},
                 Function = DetachDatabase
             });
-            // The option keys accepted are the ones in _predefinedMigrationOptParams, which is the
-            // list AddOptionalParameters checks, not the spellings shown in Params here.
+            // The option keys shown in Params are the ones in _predefinedMigrationOptParams, the
+            // list AddOptionalParameters checks.
             _commands.Add(new CommandParams()
             {
                 Names = { "-fam", "--famigrate" },
                 Description = "Migrate files from one file archive to another",
-                Params = { "{database name}", "{source file archive}", "{destination file archive}", "{document version}", "[-from={from date}]",
-                "[-to={to date}]", "[-mask={file mask}]", "[-parentId={parentId}]" },
+                Params = { "{database name}", "{source file archive}", "{destination file archive}", "{document version}", "[--from={from date}]",
+                "[--to={to date}]", "[--mask={file mask}]", "[--parentid={parentId}]" },
                 Function = MigrateFilesBetweenArchives
             });
             _commands.Add(new CommandParams()
             {
                 Names = { "-fama", "--famigrateanalysis" },
                 Description = "Perform files migration preanalysis",
-                Params = { "{database name}", "{source file archive}", "{document version}", "[-from={from date}]",
-                    "[-to={to date}]", "[-mask={file mask}]", "[-parentId={parentId}]" },
+                Params = { "{database name}", "{source file archive}", "{document version}", "[--from={from date}]",
+                    "[--to={to date}]", "[--mask={file mask}]", "[--parentid={parentId}]" },
                 Function = MigrateFilesAnalysisCommand
             }); 
             _commands.Add(new CommandParams()
@@ -345,7 +345,7 @@ namespace Welletec.Pilot.ServerAdmin
             if(string.IsNullOrEmpty(arg)) return arg;
             if (arg[0] == '[' || arg[0] == '{')
             {
-                return arg.Substring(1,arg.Length-2);
+                return arg.Length > 1 ? arg.Substring(1,arg.Length-2) : string.Empty;
             }
 
             return arg;
@@ -677,8 +677,8 @@ namespace Welletec.Pilot.ServerAdmin
                 return false;
             }
 
-            // The from date must be strictly before today's local date, so today's date itself is
-            // rejected.
+            // The from date may not be later than today's local date; today's date itself is
+            // accepted.
             if (!IsDateValueInInterval(date))
             {
                 Console.WriteLine("{from date} parameter can not be later than today");
@@ -760,7 +760,7 @@ namespace Welletec.Pilot.ServerAdmin
         private static bool IsDateValueInInterval(DateTime date)
         {
             var now = DateTime.Now;
-            return date.Date < now.Date;
+            return date.Date <= now.Date;
         }
         private void PrintStatusCommand(string[] args)
         {

@@ -13,6 +13,7 @@ using Welletec.Pilot.Server;
 using Welletec.Pilot.Core.UpdateScripts;
 using Welletec.Pilot.Core.UpdateScripts.S20220210Core;
 using System.Data.SQLite;
+using PostgresMigration;
 
 namespace PgMigration.Core
 {
@@ -212,9 +213,8 @@ namespace PgMigration.Core
             var processed = 0;
             foreach (var dMessage in messages)
             {
-                // ServerDate is taken as present for every message; .Value throws on a null date
-                // and stops the migration.
-                dMessage.ServerDate = dMessage.ServerDate.Value.ToUniversalTime();
+                // A message without a server date keeps it missing.
+                dMessage.ServerDate = dMessage.ServerDate?.ToUniversalTime();
                 dMessage.LocalDate = dMessage.LocalDate.ToUniversalTime();
                 SafeExecute(() => messageUpdater.UpdateAsync(dMessage).GetAwaiter().GetResult());
 

@@ -1,0 +1,7 @@
+namespace Welletec.Pilot.Server.Core
+{
+	public interface IADAttributesMappingManager
+	{
+		ADAttributesMapping GetADAttributesMapping();
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Welletec.Pilot.DataClasses
+{
+    public class DChangesetData
+    {
+        public Guid Identity { get; set; }
+        public byte[] Data { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Welletec.Pilot.DataClasses
+{
+	public interface IServerAdminManager
+	{
+	}
+}

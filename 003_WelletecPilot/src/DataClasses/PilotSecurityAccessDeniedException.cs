@@ -1,0 +1,17 @@
+using System;
+
+namespace Welletec.Pilot.DataClasses
+{
+	public class PilotSecurityAccessDeniedException : Exception
+	{
+		public PilotSecurityAccessDeniedException(string message)
+			: base(message)
+		{
+		}
+
+		public PilotSecurityAccessDeniedException(string message, Exception innerException)
+			: base(message, innerException)
+		{
+		}
+	}
+}
