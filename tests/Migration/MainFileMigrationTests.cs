@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Npgsql;
 using PostgresMigration;
 using Welletec.Pilot.Core;
 using Welletec.Pilot.Server;
@@ -14,9 +13,6 @@ namespace Welletec.Pilot.Tests.Migration
 {
     public class MainFileMigrationTests
     {
-        private static readonly string PgConnection = Environment.GetEnvironmentVariable("PG_TEST_CONNECTION")
-            ?? "Host=localhost;Username=postgres;Password=postgres;Database=postgres";
-
         [Fact]
         public void OtherVersionPrintsVersionErrorAndNextDatabaseStillMigrates()
         {
@@ -26,18 +22,18 @@ namespace Welletec.Pilot.Tests.Migration
             OldFiles.WriteMainFile(old.Filename, PgMigrationRunner.CurrentVersion - 1);
             OldFiles.WriteMainFile(good.Filename, PgMigrationRunner.CurrentVersion);
             OldMessagesFile.Write(DatabaseSettings.GetMessagesDatabaseFilename(good.Filename));
-            DropDatabases(old.Name, good.Name);
+            Pg.DropDatabases(old.Name, good.Name);
 
-            var (output, errors) = RunProgram(WriteSettings(dir, old, good), PgConnection, "", "");
+            var (output, errors) = Pg.RunProgram(WriteSettings(dir, old, good), Pg.Connection, "", "");
 
             Assert.Contains($"Version error. Pilot database version is {PgMigrationRunner.CurrentVersion - 1}. Expected version is {PgMigrationRunner.CurrentVersion}", errors);
-            Assert.Equal(0L, Scalar(old.Name, "select count(*) from dbp.metadata"));
+            Assert.Equal(0L, Pg.Scalar(old.Name, "select count(*) from dbp.metadata"));
             Assert.Contains("Migration of mig4a_version_good completed.", output);
-            Assert.Equal(PgMigrationRunner.CurrentVersion, Scalar(good.Name, "select version from dbp.database_version"));
-            Assert.Equal("1,2", Scalar(good.Name, $"select string_agg(person_id::text, ',' order by person_id) from dbp.subscriptions where object_id = '{OldFiles.ObjectId}'"));
-            Assert.Equal(1L, Scalar(good.Name, "select count(*) from dbp.people where icon is not null"));
-            Assert.Equal(OldFiles.RuleId, Scalar(good.Name, $"select rule_id from dbp.rule_changeset_data where data_identity = '{OldFiles.DataId}'"));
-            Assert.Equal(OldFiles.Date.ToUniversalTime(), Scalar(good.Name, "select min(created) from dbp.history_items"));
+            Assert.Equal(PgMigrationRunner.CurrentVersion, Pg.Scalar(good.Name, "select version from dbp.database_version"));
+            Assert.Equal("1,2", Pg.Scalar(good.Name, $"select string_agg(person_id::text, ',' order by person_id) from dbp.subscriptions where object_id = '{OldFiles.ObjectId}'"));
+            Assert.Equal(1L, Pg.Scalar(good.Name, "select count(*) from dbp.people where icon is not null"));
+            Assert.Equal(OldFiles.RuleId, Pg.Scalar(good.Name, $"select rule_id from dbp.rule_changeset_data where data_identity = '{OldFiles.DataId}'"));
+            Assert.Equal(OldFiles.Date.ToUniversalTime(), Pg.Scalar(good.Name, "select min(created) from dbp.history_items"));
         }
 
         [Fact]
@@ -45,12 +41,12 @@ namespace Welletec.Pilot.Tests.Migration
         {
             var dir = Directory.CreateTempSubdirectory().FullName;
             var missing = new DatabaseParameters { Id = Guid.NewGuid(), Name = "mig4a_missing", Filename = Path.Combine(dir, "missing.dbp") };
-            DropDatabases(missing.Name);
+            Pg.DropDatabases(missing.Name);
 
-            var (_, errors) = RunProgram(WriteSettings(dir, missing), PgConnection, "", "");
+            var (_, errors) = Pg.RunProgram(WriteSettings(dir, missing), Pg.Connection, "", "");
 
             Assert.Equal("", errors);
-            Assert.Equal(0L, Scalar("postgres", "select count(*) from pg_database where datname = 'mig4a_missing'"));
+            Assert.Equal(0L, Pg.Scalar("postgres", "select count(*) from pg_database where datname = 'mig4a_missing'"));
         }
 
         [Fact]
@@ -73,7 +69,7 @@ namespace Welletec.Pilot.Tests.Migration
         {
             var settings = WriteSettings(Directory.CreateTempSubdirectory().FullName);
 
-            var (output, _) = RunProgram(settings, PgConnection, "");
+            var (output, _) = Pg.RunProgram(settings, Pg.Connection, "");
 
             Assert.Contains("Incorrect  parameters. See documentation for more details", output);
         }
@@ -83,41 +79,6 @@ namespace Welletec.Pilot.Tests.Migration
             var path = Path.Combine(dir, "settings.xml");
             SettingsFile.Write(path, databases);
             return path;
-        }
-
-        private static (string output, string errors) RunProgram(params string[] args)
-        {
-            var output = new StringWriter();
-            var errors = new StringWriter();
-            var (stdout, stderr) = (Console.Out, Console.Error);
-            Console.SetOut(output);
-            Console.SetError(errors);
-            try
-            {
-                typeof(Program).Assembly.EntryPoint.Invoke(null, new object[] { args });
-            }
-            finally
-            {
-                Console.SetOut(stdout);
-                Console.SetError(stderr);
-            }
-            return (output.ToString(), errors.ToString());
-        }
-
-        private static void DropDatabases(params string[] names)
-        {
-            NpgsqlConnection.ClearAllPools();
-            foreach (var name in names)
-                Scalar("postgres", $"drop database if exists \"{name}\" with (force)");
-        }
-
-        private static object Scalar(string database, string sql)
-        {
-            var builder = new NpgsqlConnectionStringBuilder(PgConnection) { Database = database, Pooling = false };
-            using var connection = new NpgsqlConnection(builder.ToString());
-            connection.Open();
-            using var command = new NpgsqlCommand(sql, connection);
-            return command.ExecuteScalar();
         }
     }
 }

@@ -1,12 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text.Json;
 using Npgsql;
-using PostgresMigration;
 using Welletec.Pilot.DataClasses;
 using Welletec.Pilot.Server;
 using Welletec.Pilot.Server.Core;
@@ -17,9 +15,6 @@ namespace Welletec.Pilot.Tests.Migration
 {
     public class MigrationEndToEndTests
     {
-        private static readonly string PgConnection = Environment.GetEnvironmentVariable("PG_TEST_CONNECTION")
-            ?? "Host=localhost;Username=postgres;Password=postgres;Database=postgres";
-
         [Fact]
         public void ProgramWritesConfigurationAndMigratesBothDatabases()
         {
@@ -36,26 +31,15 @@ namespace Welletec.Pilot.Tests.Migration
             }
             var settings = Path.Combine(dir, "settings.xml");
             SettingsFile.Write(settings, databases);
-            DropDatabases("mig4b_e2e_a", "mig4b_e2e_b", "mig4b_e2e_config");
+            Pg.DropDatabases("mig4b_e2e_a", "mig4b_e2e_b", "mig4b_e2e_config");
 
-            var output = new StringWriter();
-            var stdout = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                typeof(Program).Assembly.EntryPoint.Invoke(null, new object[] { new[] { settings, PgConnection, "localhost:6379", "mig4b_e2e_config", "admin", "secret" } });
-            }
-            finally
-            {
-                Console.SetOut(stdout);
-            }
+            var (text, _) = Pg.RunProgram(settings, Pg.Connection, "localhost:6379", "mig4b_e2e_config", "admin", "secret");
 
-            var text = output.ToString();
             Assert.Contains("Migration of mig4b_e2e_a completed.", text);
             Assert.Contains("Migration of mig4b_e2e_b completed.", text);
             Assert.Contains("[##########] 100%", text);
 
-            using var json = JsonDocument.Parse((string)Scalar("mig4b_e2e_config", "select data::text from configuration"));
+            using var json = JsonDocument.Parse((string)Pg.Scalar("mig4b_e2e_config", "select data::text from configuration"));
             var configuration = json.RootElement;
             Assert.Equal("localhost:6379", configuration.GetProperty("RedisConnectionString").GetString());
             Assert.Equal(new[] { true, false }, configuration.GetProperty("Databases").EnumerateArray().Select(d => d.GetProperty("IsLaunched").GetBoolean()));
@@ -66,13 +50,13 @@ namespace Welletec.Pilot.Tests.Migration
 
             foreach (var db in databases)
             {
-                using var connection = Open(db.Name);
-                var tables = Query<string>(connection, "select table_name from information_schema.tables where table_schema = 'dbp'");
-                Assert.All(tables, table => Assert.True(Query<long>(connection, $"select count(*) from dbp.\"{table}\"")[0] > 0, table));
+                using var connection = Pg.Open(db.Name);
+                var tables = Pg.Query<string>(connection, "select table_name from information_schema.tables where table_schema = 'dbp'");
+                Assert.All(tables, table => Assert.True(Pg.Query<long>(connection, $"select count(*) from dbp.\"{table}\"")[0] > 0, table));
                 // The orphan member (person 99) is skipped, the other two are copied.
-                Assert.Equal(new[] { 1, 2 }, Query<int>(connection, "select person_id from dbp.chat_members order by person_id"));
-                Assert.Single(Query<string>(connection, "select conname::text from pg_constraint where conname = 'fk_chats_last_message'"));
-                var serverDates = Query<DateTime?>(connection, "select date_time_server_utc from dbp.messages order by date_time_server_utc nulls last");
+                Assert.Equal(new[] { 1, 2 }, Pg.Query<int>(connection, "select person_id from dbp.chat_members order by person_id"));
+                Assert.Single(Pg.Query<string>(connection, "select conname::text from pg_constraint where conname = 'fk_chats_last_message'"));
+                var serverDates = Pg.Query<DateTime?>(connection, "select date_time_server_utc from dbp.messages order by date_time_server_utc nulls last");
                 Assert.Equal(new DateTime?[] { OldMessagesFile.ServerDate.ToUniversalTime(), null }, serverDates);
                 Assert.All(serverDates.Where(d => d != null), d => Assert.Equal(DateTimeKind.Utc, d.Value.Kind));
             }
@@ -88,42 +72,6 @@ namespace Welletec.Pilot.Tests.Migration
             safeExecute.Invoke(null, new object[] { orphan });
             var e = Assert.Throws<TargetInvocationException>(() => safeExecute.Invoke(null, new object[] { duplicate }));
             Assert.Equal("23505", Assert.IsType<PostgresException>(e.InnerException).SqlState);
-        }
-
-        private static void DropDatabases(params string[] names)
-        {
-            NpgsqlConnection.ClearAllPools();
-            using var connection = new NpgsqlConnection(PgConnection);
-            connection.Open();
-            foreach (var name in names)
-            {
-                using var command = new NpgsqlCommand($"drop database if exists \"{name}\" with (force)", connection);
-                command.ExecuteNonQuery();
-            }
-        }
-
-        private static NpgsqlConnection Open(string database)
-        {
-            var connection = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(PgConnection) { Database = database, Pooling = false }.ToString());
-            connection.Open();
-            return connection;
-        }
-
-        private static object Scalar(string database, string sql)
-        {
-            using var connection = Open(database);
-            using var command = new NpgsqlCommand(sql, connection);
-            return command.ExecuteScalar();
-        }
-
-        private static List<T> Query<T>(NpgsqlConnection connection, string sql)
-        {
-            using var command = new NpgsqlCommand(sql, connection);
-            using var reader = command.ExecuteReader();
-            var rows = new List<T>();
-            while (reader.Read())
-                rows.Add(reader.IsDBNull(0) ? default : reader.GetFieldValue<T>(0));
-            return rows;
         }
     }
 }

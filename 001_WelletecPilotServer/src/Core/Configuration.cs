@@ -40,7 +40,5 @@ namespace Welletec.Pilot.Server.Core
     /// </summary>
     public class OidcServer
     {
-        public string Url { get; set; }
-        public string ClientId { get; set; }
     }
 }
