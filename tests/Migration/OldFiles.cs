@@ -66,7 +66,7 @@ create table famediator (file_id guid, object_id guid, fa_id guid);");
             transaction.Commit();
         }
 
-        private static void Execute(SQLiteConnection connection, string sql, params object[] values)
+        internal static void Execute(SQLiteConnection connection, string sql, params object[] values)
         {
             using var command = new SQLiteCommand(sql, connection);
             for (var i = 0; i < values.Length; i++)

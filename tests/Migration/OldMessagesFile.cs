@@ -19,27 +19,19 @@ namespace Welletec.Pilot.Tests.Migration
         {
             using var connection = new SQLiteConnection(new SQLiteConnectionStringBuilder { DataSource = path }.ConnectionString);
             connection.Open();
-            Execute(connection, @"
+            OldFiles.Execute(connection, @"
 create table chats (id guid primary key, name text, description text, creator_id int, type int, last_message_id guid, creation_date_utc datetime);
 create table chat_members (chat_id guid, person_id int, is_admin bit, is_deleted bit, is_notifiable bit, date_updated datetime, is_viewer_only bit);
 create table messages (id guid primary key, data blob, creator_id int, date_time_server_utc datetime, date_time_local_utc datetime, chat_id guid, related_message_id guid, type int);
 create table message_person (chat_id guid, message_id guid, person_id int, isSent bit, mark_as_unread bit, date datetime);
 create table relations (object_id guid, chat_id guid, type int, message_id guid, is_deleted bit);");
-            Execute(connection, "insert into chats values (@p0, 'chat', null, 1, 0, @p1, @p2)", ChatId, MessageId, ServerDate);
+            OldFiles.Execute(connection, "insert into chats values (@p0, 'chat', null, 1, 0, @p1, @p2)", ChatId, MessageId, ServerDate);
             foreach (var person in new[] { 1, 2, 99 })
-                Execute(connection, "insert into chat_members values (@p0, @p1, 1, 0, 1, @p2, 0)", ChatId, person, ServerDate);
-            Execute(connection, "insert into messages values (@p0, @p1, 1, @p2, @p2, @p3, null, 0)", MessageId, new byte[] { 1, 2 }, ServerDate, ChatId);
-            Execute(connection, "insert into messages values (@p0, null, 2, null, @p1, @p2, @p3, 0)", ReplyId, ServerDate, ChatId, MessageId);
-            Execute(connection, "insert into message_person values (@p0, @p1, 2, 1, 0, @p2)", ChatId, MessageId, ServerDate);
-            Execute(connection, "insert into relations values (@p0, @p1, 1, @p2, 0)", OldFiles.ObjectId, ChatId, MessageId);
-        }
-
-        private static void Execute(SQLiteConnection connection, string sql, params object[] values)
-        {
-            using var command = new SQLiteCommand(sql, connection);
-            for (var i = 0; i < values.Length; i++)
-                command.Parameters.AddWithValue("@p" + i, values[i]);
-            command.ExecuteNonQuery();
+                OldFiles.Execute(connection, "insert into chat_members values (@p0, @p1, 1, 0, 1, @p2, 0)", ChatId, person, ServerDate);
+            OldFiles.Execute(connection, "insert into messages values (@p0, @p1, 1, @p2, @p2, @p3, null, 0)", MessageId, new byte[] { 1, 2 }, ServerDate, ChatId);
+            OldFiles.Execute(connection, "insert into messages values (@p0, null, 2, null, @p1, @p2, @p3, 0)", ReplyId, ServerDate, ChatId, MessageId);
+            OldFiles.Execute(connection, "insert into message_person values (@p0, @p1, 2, 1, 0, @p2)", ChatId, MessageId, ServerDate);
+            OldFiles.Execute(connection, "insert into relations values (@p0, @p1, 1, @p2, 0)", OldFiles.ObjectId, ChatId, MessageId);
         }
     }
 }
