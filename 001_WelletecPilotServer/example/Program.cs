@@ -25,7 +25,10 @@ namespace Welletec.Pilot.Server.Example
 			{
 				if (args.Length is 1 or 2 && args[0] == "nodes")
 				{
-					var node = args.Length == 1 ? null : new FileSystemNode { Kind = FileSystemNodeKind.Folder, Path = args[1] };
+					// A FileSystemNodeKind's name asks for that node's children, as the server hands back a node the client picked.
+					var node = args.Length == 1 ? null : Enum.IsDefined(typeof(FileSystemNodeKind), args[1])
+						? new FileSystemNode { Kind = Enum.Parse<FileSystemNodeKind>(args[1]) }
+						: new FileSystemNode { Kind = FileSystemNodeKind.Folder, Path = args[1] };
 					foreach (var child in fileSystemProvider.GetChildNodes(node, null, true))
 					{
 						Console.WriteLine($"{child.Kind}\t{child.Name}\t{child.Path}\tHasChildren={child.HasChildren}");
@@ -54,7 +57,7 @@ namespace Welletec.Pilot.Server.Example
 				Console.WriteLine($"{e.GetType().Name}: {e.Message}{(e.InnerException == null ? "" : " (" + e.InnerException.Message + ")")}");
 				return 1;
 			}
-			Console.WriteLine("Usage: ServerExample nodes [path] | auth <domain\\login> <password> | sso <client token> <user SID>");
+			Console.WriteLine("Usage: ServerExample nodes [path | LocalComputer | NetworkComputersGroup] | auth <domain\\login> <password> | sso <client token> <user SID>");
 			return 2;
 		}
 	}

@@ -28,6 +28,7 @@ namespace PostgresMigration
         private const string animation = "|/-\\";
         static void Main(string[] args)
         {
+            AppDomain.CurrentDomain.UnhandledException += UnhandledExceptionTrapper;
             // Arguments are the settings file path, a PostgreSQL connection string, a config
             // string, a config database name, and optionally an administrator login and password.
             if (!ValidateArguments(args))
