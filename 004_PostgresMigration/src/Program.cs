@@ -245,12 +245,16 @@ namespace PostgresMigration
             value = Math.Max(0, Math.Min(1, value));
             // Interlocked.Exchange keeps the timer thread from seeing a torn double.
             Interlocked.Exchange(ref _currentProgress, value);
-            // At exactly 1 the final frame is drawn at once and the timer is disposed so no later
-            // tick redraws.
+            // At exactly 1 the final frame is drawn at once, under the ticks' lock, and the timer is
+            // disposed and marked so no later tick redraws or re-arms it.
             if (value == 1)
             {
-                Progress();
-                _timer.Dispose();
+                lock (_timer)
+                {
+                    Progress();
+                    _timer.Dispose();
+                    _disposed = true;
+                }
             }
         }
 
@@ -327,6 +331,7 @@ namespace PostgresMigration
             lock (_timer)
             {
                 _disposed = true;
+                _timer.Dispose();
                 // Diffing against an empty string backspaces over the whole bar and blanks it.
                 UpdateText(string.Empty);
             }

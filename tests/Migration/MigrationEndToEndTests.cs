@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Security.Cryptography;
 using System.Text.Json;
 using Npgsql;
+using PostgresMigration;
 using Welletec.Pilot.DataClasses;
 using Welletec.Pilot.Server;
 using Welletec.Pilot.Server.Core;
@@ -59,6 +60,27 @@ namespace Welletec.Pilot.Tests.Migration
                 var serverDates = Pg.Query<DateTime?>(connection, "select date_time_server_utc from dbp.messages order by date_time_server_utc nulls last");
                 Assert.Equal(new DateTime?[] { OldMessagesFile.ServerDate.ToUniversalTime(), null }, serverDates);
                 Assert.All(serverDates.Where(d => d != null), d => Assert.Equal(DateTimeKind.Utc, d.Value.Kind));
+            }
+        }
+
+        [Fact]
+        public void TickAfterTheFinalReportDrawsNothing()
+        {
+            // A tick already running or queued when Report(1) disposes the timer.
+            var tick = typeof(ProgressBar).GetMethod("TimerHandler", BindingFlags.NonPublic | BindingFlags.Instance);
+            var (output, stdout) = (new StringWriter(), Console.Out);
+            Console.SetOut(output);
+            try
+            {
+                using var bar = new ProgressBar();
+                bar.Report(1);
+                var drawn = output.ToString();
+                tick.Invoke(bar, new object[] { null });
+                Assert.Equal(drawn, output.ToString());
+            }
+            finally
+            {
+                Console.SetOut(stdout);
             }
         }
 

@@ -22,6 +22,14 @@ namespace Welletec.Pilot.Tests.ServerComponents
 		}
 
 		[Fact]
+		public void NetworkComputerThatCannotBeRead_GivesNoFolders()
+		{
+			// netapi32 is absent here, so listing the computer's shares fails as a denied share does.
+			var computer = new FileSystemNode { Kind = FileSystemNodeKind.NetworkComputer, Name = "server1" };
+			Assert.Empty(_provider.GetChildNodes(computer, null, true).ToList());
+		}
+
+		[Fact]
 		public void FolderOfFiles_ListsEveryFileWithoutFilter_AndMatchingFilesWithOne()
 		{
 			var folder = Directory.CreateTempSubdirectory().FullName;

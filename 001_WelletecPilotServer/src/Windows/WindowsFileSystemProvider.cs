@@ -36,7 +36,7 @@ namespace Welletec.Pilot.Server.Windows
                     case FileSystemNodeKind.NetworkComputersGroup:
                         return GetNetworkComputers();
                     case FileSystemNodeKind.NetworkComputer:
-                        return GetNetworkComputerSharedFolders(node);
+                        return GetNetworkComputerSharedFolders(node).ToList();
                     case FileSystemNodeKind.Folder:
                     case FileSystemNodeKind.Drive:
                         return GetInnerFoldersAndFiles(node, fileExtensionFilter);
@@ -94,7 +94,7 @@ namespace Welletec.Pilot.Server.Windows
         public static bool GetHasWritePermissionOnDirectory(string path)
         {
             var di = new DirectoryInfo(path);
-            var sec = di.GetAccessControl(System.Security.AccessControl.AccessControlSections.Audit | System.Security.AccessControl.AccessControlSections.Group | System.Security.AccessControl.AccessControlSections.Owner | System.Security.AccessControl.AccessControlSections.Access);
+            var sec = di.GetAccessControl(System.Security.AccessControl.AccessControlSections.Group | System.Security.AccessControl.AccessControlSections.Owner | System.Security.AccessControl.AccessControlSections.Access);
 
             foreach (System.Security.AccessControl.FileSystemAccessRule rule in sec.GetAccessRules(true /*includeExplicit*/, true /*includeInherited*/, typeof(System.Security.Principal.NTAccount)))
             {

@@ -17,9 +17,15 @@ namespace Welletec.Pilot.ServerAdmin
             {
                 // The pipe name must match the one the server listens on.
                 var pipeClient = new PipeClient("pilot_server_admin");
-                pipeClient.Start(timeOut);
-                Console.WriteLine(pipeClient.SendMessage(command));
-                pipeClient.Stop();
+                try
+                {
+                    pipeClient.Start(timeOut);
+                    Console.WriteLine(pipeClient.SendMessage(command));
+                }
+                finally
+                {
+                    pipeClient.Stop();
+                }
             }
             catch (TimeoutException)
             {

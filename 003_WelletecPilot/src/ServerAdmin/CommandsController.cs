@@ -527,11 +527,11 @@ namespace Welletec.Pilot.ServerAdmin
                 return;
             }
 
-            // The directory must exist here, on the client. The path is then sent as written, so a
-            // relative path is resolved by the server process, not against this tool's working
-            // directory.
+            // A directory part, when given, must exist here, on the client. The path is then sent
+            // as written, so a relative path is resolved by the server process, not against this
+            // tool's working directory.
             var fileDir = Path.GetDirectoryName(args[1]);
-            if (!Directory.Exists(fileDir))
+            if (!string.IsNullOrEmpty(fileDir) && !Directory.Exists(fileDir))
             {
                 Console.WriteLine(fileDir + " directory does not exist.");
                 return;
@@ -734,8 +734,8 @@ namespace Welletec.Pilot.ServerAdmin
         }
         /// <summary>
         /// Surrounding quotes are trimmed. Then every ';'-separated field must be non-empty and
-        /// free of invalid file-name characters: "*.pdf;*.docx" passes, while "*.pdf;" fails on its
-        /// empty field.
+        /// free of invalid file-name characters other than the wildcards '*' and '?': "*.pdf;*.docx"
+        /// passes, while "*.pdf;" fails on its empty field.
         /// </summary>
         private static bool IsMaskConformsFormat(string mask)
         {
@@ -747,7 +747,7 @@ namespace Welletec.Pilot.ServerAdmin
                 return false;
             
             var fields = mask.Split(';');
-            return fields.All(field => field.Length != 0 && !field.Any(ch => Path.GetInvalidFileNameChars().Contains(ch)));
+            return fields.All(field => field.Length != 0 && !field.Any(ch => ch != '*' && ch != '?' && Path.GetInvalidFileNameChars().Contains(ch)));
         }
         /// <summary>
         /// Parsing uses the current culture, so the same text can give different dates on machines
