@@ -88,7 +88,7 @@ namespace Welletec.Pilot.ServerAdmin
                 {
                     // Descriptors are positional: the first maps args[1] to "databaseName", the
                     // second maps args[2] to "destination".
-                    GenericCommandEecutor(args,
+                    GenericCommandExecutor(args,
                         new Tuple<string, string>("databaseName", cDatabaseMissedMessage),
                         new Tuple<string, string>("destination", cDestFolderMissedMessage));
                 }
@@ -98,7 +98,7 @@ namespace Welletec.Pilot.ServerAdmin
                 Names = { "-c", "--compress" },
                 Description = "Run defragmentation for specified database",
                 Params = { "{database name}" },
-                Function = args => { GenericCommandEecutor(args, new Tuple<string, string>("databaseName", cDatabaseMissedMessage)); }
+                Function = args => { GenericCommandExecutor(args, new Tuple<string, string>("databaseName", cDatabaseMissedMessage)); }
             });
             _commands.Add(new CommandParams()
             {
@@ -168,7 +168,7 @@ namespace Welletec.Pilot.ServerAdmin
                 Params = {"{database name}"},
                 Function = args =>
                 {
-                    GenericCommandEecutor(args,
+                    GenericCommandExecutor(args,
                         new Tuple<string, string>("databaseName", cDatabaseMissedMessage));
                 }
             });
@@ -179,7 +179,7 @@ namespace Welletec.Pilot.ServerAdmin
                 Params = {"{database name}"},
                 Function = args =>
                 {
-                    GenericCommandEecutor(args,
+                    GenericCommandExecutor(args,
                         new Tuple<string, string>("databaseName", cDatabaseMissedMessage));
                 }
             });
@@ -190,7 +190,7 @@ namespace Welletec.Pilot.ServerAdmin
                 Params = {"{database name}", "{file archive name}", "{destination folder}"},
                 Function = args =>
                 {
-                    GenericCommandEecutor(args,
+                    GenericCommandExecutor(args,
                         new Tuple<string, string>("databaseName", cDatabaseMissedMessage),
                         new Tuple<string, string>("filearchivename", cFaNameMissedMessage),
                         new Tuple<string, string>("destination", cDestFolderMissedMessage));
@@ -206,7 +206,7 @@ namespace Welletec.Pilot.ServerAdmin
                     "{access key id}", "{secret access key}", "{bucket name}"},
                 Function = args =>
                 {
-                    GenericCommandEecutor(args,
+                    GenericCommandExecutor(args,
                         new Tuple<string, string>("databaseName", cDatabaseMissedMessage),
                         new Tuple<string, string>("filearchivename", cFaNameMissedMessage),
                         new Tuple<string, string>("destination", cDestFolderMissedMessage),
@@ -223,7 +223,7 @@ namespace Welletec.Pilot.ServerAdmin
                 Params = {"{database name}", "{file archive name}"},
                 Function = args =>
                 {
-                    GenericCommandEecutor(args,
+                    GenericCommandExecutor(args,
                         new Tuple<string, string>("databaseName", cDatabaseMissedMessage),
                         new Tuple<string, string>("filearchivename", cFaNameMissedMessage));
                 }
@@ -235,7 +235,7 @@ namespace Welletec.Pilot.ServerAdmin
                 Params = {"{database name}", "{file archive name}"},
                 Function = args =>
                 {
-                    GenericCommandEecutor(args,
+                    GenericCommandExecutor(args,
                         new Tuple<string, string>("databaseName", cDatabaseMissedMessage),
                         new Tuple<string, string>("filearchivename", cFaNameMissedMessage));
                 }
@@ -247,14 +247,14 @@ namespace Welletec.Pilot.ServerAdmin
                 Names = { "-v", "--version" },
                 Description = "Show Pilot-Server version.",
                 Params = {  },
-                Function = args => GenericCommandEecutor(args)
+                Function = args => GenericCommandExecutor(args)
             });
             _commands.Add(new CommandParams()
             {
                 Names = { "-l", "--listdb" },
                 Description = "List all databases registered on the server.",
                 Params = {  },
-                Function = args => GenericCommandEecutor(args)
+                Function = args => GenericCommandExecutor(args)
             });
         }
         /// <summary>
@@ -372,7 +372,7 @@ namespace Welletec.Pilot.ServerAdmin
         /// Checks arguments in descriptor order and prints the message of the first missing one.
         /// For n descriptors, at least n+1 arguments are needed. Extra arguments are ignored.
         /// </summary>
-        private void GenericCommandEecutor(string[] args, params Tuple<string, string>[] cmdDescriptors)
+        private void GenericCommandExecutor(string[] args, params Tuple<string, string>[] cmdDescriptors)
         {
             for (int i = 0; i < cmdDescriptors.Length; i++)
             {

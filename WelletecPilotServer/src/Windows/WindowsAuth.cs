@@ -11,11 +11,11 @@ namespace Welletec.Pilot.Server.Windows
 {
 	public class WindowsAuth : IWindowsAuth
 	{
-		private readonly IADAttributesMappingManager _iadAttributesMappingManager;
+		private readonly IADAttributesMappingManager _adAttributesMappingManager;
 
-		public WindowsAuth(IADAttributesMappingManager iadAttributesMappingManager)
+		public WindowsAuth(IADAttributesMappingManager adAttributesMappingManager)
 		{
-			_iadAttributesMappingManager = iadAttributesMappingManager;
+			_adAttributesMappingManager = adAttributesMappingManager;
 		}
 
 		/// <summary>
@@ -58,7 +58,7 @@ namespace Welletec.Pilot.Server.Windows
 				{
 					using (var searcher = new DirectorySearcher(entry))
 					{
-						var mapping = _iadAttributesMappingManager.GetADAttributesMapping();
+						var mapping = _adAttributesMappingManager.GetADAttributesMapping();
 
 						// The user name is escaped so that characters like '*' or '(' match
 						// literally instead of changing the filter.

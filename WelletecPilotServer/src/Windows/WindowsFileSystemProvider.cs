@@ -196,7 +196,7 @@ namespace Welletec.Pilot.Server.Windows
             var entriesRead = 0;
             var totalEntries = 0;
             var resumeHandle = 0;
-            var folders = new List<string>();
+            var computerNames = new List<string>();
 
             var bufPtr = IntPtr.Zero;
             // Entries are laid out back to back in one buffer, so entry i starts at i times the
@@ -211,7 +211,7 @@ namespace Welletec.Pilot.Server.Windows
                 // A nonzero status gives an empty list, while an exception gives null.
                 if (res != 0)
                 {
-                    return folders;
+                    return computerNames;
                 }
 
                 for (var i = 0; i < entriesRead; i++)
@@ -220,10 +220,10 @@ namespace Welletec.Pilot.Server.Windows
 
                     var serverInfo = (NetApi32.ServerInfo)Marshal.PtrToStructure(p, typeof(NetApi32.ServerInfo));
 
-                    folders.Add(serverInfo.name);
+                    computerNames.Add(serverInfo.name);
                 }
 
-                return folders;
+                return computerNames;
             }
             catch (Exception)
             {
