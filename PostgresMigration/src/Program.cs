@@ -50,13 +50,13 @@ namespace PostgresMigration
                 administrator.Add(GetAdministrator(args[4], args[5]));
             }
 
-            var sqliteConnectionStringBuilder = new NpgsqlConnectionStringBuilder(dbConnection);
+            var pgConnectionStringBuilder = new NpgsqlConnectionStringBuilder(dbConnection);
             // Without a user name or database in the connection string the tool exits with no
             // message.
-            if (string.IsNullOrEmpty(sqliteConnectionStringBuilder.Username) || string.IsNullOrEmpty(sqliteConnectionStringBuilder.Database))
+            if (string.IsNullOrEmpty(pgConnectionStringBuilder.Username) || string.IsNullOrEmpty(pgConnectionStringBuilder.Database))
                 return;
 
-            var configuration = ConfigurationConverter.GetConfiguration(settingsFilePath, sqliteConnectionStringBuilder.Database, configString, administrator, dbConnection);
+            var configuration = ConfigurationConverter.GetConfiguration(settingsFilePath, pgConnectionStringBuilder.Database, configString, administrator, dbConnection);
 
             // The settings are read a second time here so that each database id can be mapped back
             // to its source file name.
@@ -322,8 +322,8 @@ namespace PostgresMigration
 
         private void ResetTimer()
         {
-            // A period of -1 milliseconds disables repetition, giving a single firing.
-            _timer.Change(_animationInterval, TimeSpan.FromMilliseconds(-1));
+            // An infinite period disables repetition, giving a single firing.
+            _timer.Change(_animationInterval, Timeout.InfiniteTimeSpan);
         }
 
         public void Dispose()

@@ -40,8 +40,7 @@ namespace PgMigration.Core
             int sqliteVersion = 0;
             using (var versionSelector = new DatabaseVersionSelector(connection.AsConnectionPool()))
             {
-                var version = await versionSelector.GetVersionAsync();
-                sqliteVersion = (int)version;
+                sqliteVersion = (int)await versionSelector.GetVersionAsync();
             }
 
             // Only an exact version match is accepted; an older or newer source database stops the
